@@ -917,7 +917,7 @@ namespace Dratalin.Trend
 		{
 			if(outputEvent != null)
 			{
-				AxisScrollEventArgs e = new AxisScrollEventArgs(Axis.MaxValue, Axis.MinValue, Axis.MaxDateValue, Axis.MinDateValue);
+				AxisScrollEventArgs e = new AxisScrollEventArgs(Axis.MinValue, Axis.MaxValue, Axis.MinDateValue, Axis.MaxDateValue);
 				outputEvent(this, e);
 			}
 		}
@@ -1779,7 +1779,7 @@ namespace Dratalin.Trend
 			{
 				if(m_numberOfPoints > 0)
 				{
-					if(m_xAxis.LabelFormat == LabelFormat.NumericFormat)
+					if(m_xAxis.LabelFormat == LabelFormat.Normal)
 					{
 						double range = m_xAxis.MaxValue - m_xAxis.MinValue;
 						ApplyXAxisAutoScaling(true, false);
@@ -2666,7 +2666,7 @@ namespace Dratalin.Trend
 						}
 						else
 						{
-							int lowAlarmPosition = plotRectangle.Bottom + 1;
+							int lowAlarmPosition = yAxisTypes[m_Plots[j].YAxisIndex] == AxisType.Inverted ? plotRectangle.Top - 1 : plotRectangle.Bottom + 1;
 							if(m_Plots[j].LowAlarmEnable)
 							{
 								switch(yAxisTypes[m_Plots[j].YAxisIndex])
@@ -2685,7 +2685,7 @@ namespace Dratalin.Trend
 										break;
 								}
 							}
-							int highAlarmPosition = plotRectangle.Top - 1;
+							int highAlarmPosition = yAxisTypes[m_Plots[j].YAxisIndex] == AxisType.Inverted ? plotRectangle.Bottom + 1 : plotRectangle.Top - 1;
 							if(m_Plots[j].HighAlarmEnable)
 							{
 								switch(yAxisTypes[m_Plots[j].YAxisIndex])
