@@ -227,7 +227,6 @@ namespace Dratalin.Trend.Tests
 			TestGraph graph = new TestGraph();
 			graph.MajorGrid.Color = First;
 			graph.MinorGrid.Color = Second;
-			Rectangle plot = TestGraph.Inside(graph.PlotRectangle);
 			Assert.Equal(0, TestGraph.Count(graph.Render(), new Rectangle(0, 0, 400, 300), First));
 
 			graph.MajorGrid.HorizontalVisible = true;
@@ -235,7 +234,7 @@ namespace Dratalin.Trend.Tests
 			Bitmap b = graph.Render();
 
 			// major lines across at the Y axis' major ticks, minor lines down at the X axis' minor ticks
-			plot = TestGraph.Inside(graph.PlotRectangle);
+			Rectangle plot = TestGraph.Inside(graph.PlotRectangle);
 			int major = graph.PlotRectangle.Top + graph.PlotRectangle.Height / 5;
 			Assert.True(TestGraph.Count(b, new Rectangle(plot.X, major - 1, plot.Width, 3), First) > plot.Width * 3 / 4);
 			int minor = graph.PlotRectangle.X + graph.PlotRectangle.Width / 25;
