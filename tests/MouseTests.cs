@@ -81,14 +81,11 @@ namespace Dratalin.Trend.Tests
 			graph.ZoomedOut += delegate { zoomedOut = true; };
 			graph.ZoomMenu.Popup += delegate
 			{
-				// what the user does in the open menu: click Zoom Out, and the menu closes
-				graph.BeginInvoke(new MethodInvoker(delegate
-				{
-					foreach (MenuItem item in graph.ZoomMenu.MenuItems)
-						if (item.Text == graph.ZoomOutMenu)
-							item.PerformClick();
-					Application.ExitThread();
-				}));
+				// what the user does in the menu: click Zoom Out; emptied, the menu closes at once
+				foreach (MenuItem item in graph.ZoomMenu.MenuItems)
+					if (item.Text == graph.ZoomOutMenu)
+						item.PerformClick();
+				graph.ZoomMenu.MenuItems.Clear();
 			};
 
 			graph.Press(2, 2);
