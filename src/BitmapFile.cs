@@ -13,6 +13,7 @@ namespace Dratalin.Trend
 			protected const uint fBitmapFileOffsetToData = 54;
 
 			public uint sizeOfImageData;
+			public uint padding;
 			public ushort bfType = fBitmapFileDesignator;
 			public uint bfSize;
 			public short bfReserved1 = 0;
@@ -22,8 +23,8 @@ namespace Dratalin.Trend
 			public BITMAPFILEHEADER(BITMAPINFOHEADER infoHdr)
 			{
 				uint numBytesPerPixel = (uint)(infoHdr.biBitCount >> 3);
-				uint padding  = ((uint)infoHdr.biWidth * numBytesPerPixel) % 4;                    
-				uint bytesPerScanLine = numBytesPerPixel * ((uint)infoHdr.biWidth + padding);
+				padding  = (4 - ((uint)infoHdr.biWidth * numBytesPerPixel) % 4) % 4;
+				uint bytesPerScanLine = numBytesPerPixel * (uint)infoHdr.biWidth + padding;
 				sizeOfImageData = ((uint)infoHdr.biHeight * bytesPerScanLine);
 				bfSize = bfOffBits + sizeOfImageData;
 			}
@@ -165,9 +166,11 @@ namespace Dratalin.Trend
 				IntPtr hDC = gr.GetHdc();
 				Windows.BitBlt(hDC, 0,0, width, height, hwndDC, 0,0, Windows.SRCCOPY);
 				gr.ReleaseHdc(hDC);
+				gr.Dispose();
 				Windows.ReleaseDC(hwnd, hwndDC);
 
-				bmp.Save(fileName);
+				SaveToFile(bmp, fileName, bpp);
+				bmp.Dispose();
 			}
 			finally
 			{
@@ -234,6 +237,7 @@ namespace Dratalin.Trend
 							bw.Write((byte)clrR);
 						}
 					}
+					bw.Write(new byte[fileHdr.padding]);
 				}
 
 				fOut = File.Create(fileName);

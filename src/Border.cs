@@ -32,7 +32,7 @@ namespace Dratalin.Trend
 		public Color Color{get{return m_BorderColor;} set{m_BorderColor=value;NotifyControl();}}
 		[Description("The color of the control's border shadow, if border style is 3D")]
 		public Color ShadowColor{get{return m_BorderShadowColor;} set{m_BorderShadowColor=value;NotifyControl();}}
-		[Description("The control's border width"), DefaultValue(1)]
+		[Description("The control's border width"), DefaultValue((Int16)1)]
 		public Int16 Size{get{return m_BorderSize;} set{m_BorderSize=value;NotifyControl();}}
 		
 		//A simple utility for drawing the selected rectangle and cutting it down by the border width too
@@ -45,7 +45,7 @@ namespace Dratalin.Trend
 				g.FillRectangle(br, r.Left, r.Top, r.Width, m_BorderSize); //top
 				g.FillRectangle(br, r.Left, r.Top, m_BorderSize, r.Height); //left
 				if (m_BorderStyle == BorderStyle.Fixed3D)
-					br = new SolidBrush(m_BorderShadowColor);
+					br.Color = m_BorderShadowColor;
 				g.FillRectangle(br, r.Left, r.Bottom-m_BorderSize, r.Width, m_BorderSize); //bottom
 				g.FillRectangle(br, r.Right-m_BorderSize, r.Top+m_BorderSize, m_BorderSize, r.Height-m_BorderSize); //right
 				rc.Inflate(-m_BorderSize, -m_BorderSize);

@@ -320,7 +320,7 @@ namespace Dratalin.Trend
 			{
 				if (m_BackgroundGradient == Gradient.None)
 				{
-					g.FillRectangle(new SolidBrush(m_BackColor), m_legendRectangle);
+					using (SolidBrush backBrush = new SolidBrush(m_BackColor)) g.FillRectangle(backBrush, m_legendRectangle);
 				}
 				else
 				{
@@ -332,13 +332,13 @@ namespace Dratalin.Trend
 					{
 						if (!GraphicsHelper.GradientFillRect32(g, m_legendRectangle, resolvedBackColor, m_BackgroundGradientColor, 
 																	(m_BackgroundGradient == Gradient.Vertical)))
-							g.FillRectangle(new SolidBrush(resolvedBackColor), m_legendRectangle);
+							using (SolidBrush backBrush = new SolidBrush(resolvedBackColor)) g.FillRectangle(backBrush, m_legendRectangle);
 					}
 					else
 					{
 						if (!GraphicsHelper.GradientFillRect(g, m_legendRectangle, resolvedBackColor, m_BackgroundGradientColor, 
 																(m_BackgroundGradient == Gradient.Vertical)))
-							g.FillRectangle(new SolidBrush(resolvedBackColor), m_legendRectangle);
+							using (SolidBrush backBrush = new SolidBrush(resolvedBackColor)) g.FillRectangle(backBrush, m_legendRectangle);
 					}
 				}
 			}
@@ -356,12 +356,12 @@ namespace Dratalin.Trend
 				{
 					if (m_LegendSymbol == LegendSymbol.Square)
 					{
-						g.FillRectangle(new SolidBrush(m_SeriesColors[i]), x, y, 8, 8);
+						using (SolidBrush seriesBrush = new SolidBrush(m_SeriesColors[i])) g.FillRectangle(seriesBrush, x, y, 8, 8);
 						g.DrawRectangle(linePen, x, y, 8, 8);
 					}
 					else
 					{
-						g.FillEllipse(new SolidBrush(m_SeriesColors[i]), x, y, 8, 8);
+						using (SolidBrush seriesBrush = new SolidBrush(m_SeriesColors[i])) g.FillEllipse(seriesBrush, x, y, 8, 8);
 						g.DrawEllipse(linePen, x, y, 8, 8);
 					}
 					g.DrawString(m_Labels[i], m_Font, labelBrush,x + 12, y + labelYOffset);

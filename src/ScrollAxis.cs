@@ -1193,7 +1193,7 @@ namespace Dratalin.Trend
                     if (this.m_minValue > 0 && this.m_minValue < this.m_maxValue)
                     {
                         val = Math.Log10(this.m_minValue);
-                        double round = Math.Floor(Math.Round(val, (int)Math.Abs(val)));
+                        double round = Math.Floor(Math.Round(val, 10));
                         if (val != round)
                         {
                             this.m_minValue = Math.Pow(10, round);

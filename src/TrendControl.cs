@@ -43,6 +43,7 @@ namespace Dratalin.Trend
 				TrendGraph tg = comp as TrendGraph;
 				dlg.Graph = tg;
 				dlg.ShowDialog();
+				dlg.Dispose();
 				return true;
 			}
 
@@ -544,6 +545,7 @@ namespace Dratalin.Trend
 			switch (symbol)
 			{
 				case Symbol.Circle:
+				case Symbol.Dot:
 					s.FillEllipse(br, 0, 0, width, height);
 					break;
 				case Symbol.Diamond:

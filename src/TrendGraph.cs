@@ -1484,80 +1484,86 @@ namespace Dratalin.Trend
 			if(m_xVals !=null && m_yValues !=null)
 			{
 				System.IO.StreamWriter sw = new System.IO.StreamWriter(file, append);
-				DateTime dt = DateTime.Now;
-				string formatString = "{" + string.Format("0:f{0}",precision) + "}";
-				string line = "";
-				int index = m_endOfBuffer - m_numberOfPoints;
-				if(index < 0)
+				try
 				{
-					index = m_endOfBuffer;
-				}
-
-				int idx = index;
-				if(m_xVals.GetLength(0) == m_yValues.GetLength(0))
-				{
-					for(int i = 0; i < m_numberOfPoints; i++)
+					DateTime dt = DateTime.Now;
+					string formatString = "{" + string.Format("0:f{0}",precision) + "}";
+					string line = "";
+					int index = m_endOfBuffer - m_numberOfPoints;
+					if(index < 0)
 					{
-						line = "";
-						for(int j = 0; j < m_plotCount; j++)
+						index = m_endOfBuffer;
+					}
+
+					int idx = index;
+					if(m_xVals.GetLength(0) == m_yValues.GetLength(0))
+					{
+						for(int i = 0; i < m_numberOfPoints; i++)
+						{
+							line = "";
+							for(int j = 0; j < m_plotCount; j++)
+							{
+								if(m_xAxis.LabelFormat == LabelFormat.DateTime)
+								{
+									try
+									{
+										dt = new DateTime((long)m_xVals[j, idx]);
+										line = line + dt.ToString(dateFormat) + delimiter + " ";
+									}
+									catch
+									{}
+								}
+								else
+								{
+									line = line + string.Format(formatString, m_xVals[j, idx]) + delimiter + " ";
+								}
+								line = line + string.Format(formatString, m_yValues[j, idx]) + delimiter + " ";
+							}
+							line = line.Remove(line.Length - (delimiter.Length + 1), (delimiter.Length + 1));
+							sw.WriteLine(line);
+							idx++;
+							if(idx >= m_bufferSize)
+							{
+								idx = 0;
+							}
+						}
+					}
+					else
+					{
+						for(int i = 0; i < m_yValues.GetLength(1); i++)
 						{
 							if(m_xAxis.LabelFormat == LabelFormat.DateTime)
 							{
 								try
 								{
-									dt = new DateTime((long)m_xVals[j, idx]);
-									line = line + dt.ToString(dateFormat) + delimiter + " ";
+									dt = new DateTime((long)m_xVals[0, idx]);
+									line = dt.ToString(dateFormat) + delimiter + " ";
 								}
 								catch
 								{}
 							}
 							else
 							{
-								line = line + string.Format(formatString, m_xVals[j, idx]) + delimiter + " ";
+								line = string.Format(formatString, m_xVals[0, idx]) + delimiter + " ";
 							}
-							line = line + string.Format(formatString, m_yValues[j, idx]) + delimiter + " ";
-						}
-						line = line.Remove(line.Length - (delimiter.Length + 1), (delimiter.Length + 1));
-						sw.WriteLine(line);
-						idx++;
-						if(idx >= m_bufferSize)
-						{
-							idx = 0;
-						}
-					}
-				}
-				else
-				{
-					for(int i = 0; i < m_yValues.GetLength(1); i++)
-					{
-						if(m_xAxis.LabelFormat == LabelFormat.DateTime)
-						{
-							try
+							for(int j = 0; j < m_yValues.GetLength(0); j++)
 							{
-								dt = new DateTime((long)m_xVals[0, idx]);
-								line = dt.ToString(dateFormat) + delimiter + " ";
+								line = line + string.Format(formatString, m_yValues[j, idx]) + delimiter + " ";
 							}
-							catch
-							{}
-						}
-						else
-						{
-							line = string.Format(formatString, m_xVals[0, idx]) + delimiter + " ";
-						}
-						for(int j = 0; j < m_yValues.GetLength(0); j++)
-						{
-							line = line + string.Format(formatString, m_yValues[j, idx]) + delimiter + " ";
-						}
-						line = line.Remove(line.Length - (delimiter.Length + 1), (delimiter.Length + 1));
-						sw.WriteLine(line);
-						idx++;
-						if(idx >= m_bufferSize)
-						{
-							idx = 0;
+							line = line.Remove(line.Length - (delimiter.Length + 1), (delimiter.Length + 1));
+							sw.WriteLine(line);
+							idx++;
+							if(idx >= m_bufferSize)
+							{
+								idx = 0;
+							}
 						}
 					}
 				}
-				sw.Close();
+				finally
+				{
+					sw.Close();
+				}
 			}
 		}
 
@@ -2446,6 +2452,8 @@ namespace Dratalin.Trend
 							finally
 							{
 								if(plotPen != null) ((IDisposable)plotPen).Dispose();
+								lowAlarmPen.Dispose();
+								highAlarmPen.Dispose();
 							}
 						}
 					}
@@ -2586,7 +2594,7 @@ namespace Dratalin.Trend
 										pointOffset2 = 0;
 									}
 									Point oldPoint = new Point((int)newX, (int)newY);
-									if(m_xVals[pointSeriesOffset, pointOffset2] >= m_xAxis.MaxValue)
+									if(m_xVals[pointSeriesOffset, pointOffset2] > m_xAxis.MaxValue)
 									{
 										break;
 									}
@@ -2719,7 +2727,7 @@ namespace Dratalin.Trend
 										pointOffset2 = 0;
 									}
 									Point oldPoint = new Point((int)newX, (int)newY);
-									if(m_xVals[pointSeriesOffset, pointOffset2] >= m_xAxis.MaxValue)
+									if(m_xVals[pointSeriesOffset, pointOffset2] > m_xAxis.MaxValue)
 									{
 										break;
 									}
@@ -2796,6 +2804,8 @@ namespace Dratalin.Trend
 							finally
 							{
 								if(plotPen != null) ((IDisposable)plotPen).Dispose();
+								lowAlarmPen.Dispose();
+								highAlarmPen.Dispose();
 							}
 						}
 					}
@@ -2858,9 +2868,9 @@ namespace Dratalin.Trend
 					{
 						a = Interpolate(point1, point2, lowAlarm);
 						b = Interpolate(point1, point2, highAlarm);
-						g.DrawLine(highPen, point1.X, point1.Y, a, lowAlarm);
-						g.DrawLine(plotPen, a, lowAlarm, b, highAlarm);
-						g.DrawLine(lowPen, b, highAlarm, point2.X, point2.Y);
+						g.DrawLine(highPen, point1.X, point1.Y, b, highAlarm);
+						g.DrawLine(plotPen, b, highAlarm, a, lowAlarm);
+						g.DrawLine(lowPen, a, lowAlarm, point2.X, point2.Y);
 					}
 					else if(point2.Y <= lowAlarm && point2.Y >= highAlarm)
 					{
@@ -2922,9 +2932,9 @@ namespace Dratalin.Trend
 					{
 						a = Interpolate(point1, point2, lowAlarm);
 						b = Interpolate(point1, point2, highAlarm);
-						g.DrawLine(highPen, point1.X, point1.Y, a, lowAlarm);
-						g.DrawLine(plotPen, a, lowAlarm, b, highAlarm);
-						g.DrawLine(lowPen, b, highAlarm, point2.X, point2.Y);
+						g.DrawLine(highPen, point1.X, point1.Y, b, highAlarm);
+						g.DrawLine(plotPen, b, highAlarm, a, lowAlarm);
+						g.DrawLine(lowPen, a, lowAlarm, point2.X, point2.Y);
 					}
 					else if(point2.Y >= lowAlarm && point2.Y <= highAlarm)
 					{

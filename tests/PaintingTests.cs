@@ -70,6 +70,11 @@ namespace Dratalin.Trend.Tests
 			Assert.Equal(new string[]{"12:00", "12:10", "12:20", "12:30", "12:40", "12:50"}, Labels(graph.XAxis));
 			Assert.Equal(new string[]{"0.00", "2.00", "4.00", "6.00", "8.00", "10.00"}, Labels(graph.YLeftAxis));
 			Assert.Equal(new string[]{"1.0", "10.0", "100.0", "1000.0"}, Labels(graph.YRightAxis));
+
+			// a minimum between powers of ten goes down to the one below it
+			graph.YRightAxis.MinValue = 5;
+			graph.YRightAxis.AxisType = AxisType.Log;
+			Assert.Equal(1, graph.YRightAxis.MinValue);
 		}
 
 		static string[] Labels(ScrollAxis axis)
@@ -123,23 +128,28 @@ namespace Dratalin.Trend.Tests
 			Assert.Equal(line ? 1 : 0, TestGraph.Count(b, between, First));
 		}
 
+		[Fact]
+		public void DotSymbols_AreDrawnAtThePoints()
+		{
+			TestGraph graph = new TestGraph();
+			graph.Plots[0].Color = First;
+			graph.Plots[0].PlotType = PlotType.Symbols;
+			graph.Plots[0].Symbol = Symbol.Dot;
+			graph.XValues = new double[,]{{2, 8}};
+			graph.YValues = new double[,]{{5, 5}};
+
+			Bitmap b = graph.Render();
+
+			Rectangle atPoint = new Rectangle(graph.XPixel(2) - 3, graph.PlotRectangle.Top, 7, graph.PlotRectangle.Height);
+			Assert.True(TestGraph.Count(b, atPoint, First) > 20);
+		}
+
 		[Theory]
 		[InlineData(AxisType.Normal, true)]
 		[InlineData(AxisType.Inverted, false)]
 		public void Alarms_ColourTheLinePastEachEnabledAlarm(AxisType type, bool lowAlarm)
 		{
-			TestGraph graph = new TestGraph();
-			graph.YLeftAxisAutoScale = false;
-			graph.YLeftAxis.AxisType = type;
-			graph.YLeftAxis.MaxValue = 10;
-			Plot plot = graph.Plots[0];
-			plot.Color = First;
-			plot.HighAlarmEnable = true;
-			plot.HighAlarmValue = 7;
-			plot.HighAlarmColor = Second;
-			plot.LowAlarmEnable = lowAlarm;
-			plot.LowAlarmValue = 3;
-			plot.LowAlarmColor = Third;
+			TestGraph graph = Alarmed(type, lowAlarm);
 			graph.Feed(x => x);
 
 			Bitmap b = graph.Render();
@@ -159,6 +169,51 @@ namespace Dratalin.Trend.Tests
 			Assert.True(TestGraph.Count(b, area, First) > 50);
 			Assert.True(TestGraph.Count(b, area, Second) > 50);
 			Assert.Equal(lowAlarm, TestGraph.Count(b, area, Third) > 50);
+		}
+
+		// A plot in First that turns Second above 7 and, if lowAlarm, Third below 3, on a Y axis of 0 to 10
+		static TestGraph Alarmed(AxisType type, bool lowAlarm)
+		{
+			TestGraph graph = new TestGraph();
+			graph.YLeftAxisAutoScale = false;
+			graph.YLeftAxis.AxisType = type;
+			graph.YLeftAxis.MaxValue = 10;
+			Plot plot = graph.Plots[0];
+			plot.Color = First;
+			plot.HighAlarmEnable = true;
+			plot.HighAlarmValue = 7;
+			plot.HighAlarmColor = Second;
+			plot.LowAlarmEnable = lowAlarm;
+			plot.LowAlarmValue = 3;
+			plot.LowAlarmColor = Third;
+			return graph;
+		}
+
+		[Theory]
+		[InlineData(AxisType.Normal)]
+		[InlineData(AxisType.Inverted)]
+		public void Alarms_ColourASegmentThatCrossesBothInTheOrderItCrossesThem(AxisType type)
+		{
+			TestGraph graph = Alarmed(type, true);
+			graph.XValues = new double[,]{{0, 10}};
+			graph.YValues = new double[,]{{10, 0}};
+
+			Bitmap b = graph.Render();
+
+			Rectangle area = TestGraph.Inside(graph.PlotRectangle);
+			int highRow = graph.PlotRectangle.Top + (int)(graph.PlotRectangle.Height * (type == AxisType.Inverted ? 0.7 : 0.3));
+			int lowRow = graph.PlotRectangle.Top + (int)(graph.PlotRectangle.Height * (type == AxisType.Inverted ? 0.3 : 0.7));
+			Point high = TestGraph.Span(b, area, Second, true);
+			Point low = TestGraph.Span(b, area, Third, true);
+			if (type == AxisType.Inverted)
+			{
+				Assert.True(high.X >= highRow - 1 && low.Y <= lowRow + 1);
+			}
+			else
+			{
+				Assert.True(high.Y <= highRow + 1 && low.X >= lowRow - 1);
+			}
+			Assert.True(TestGraph.Count(b, area, First) > 20);
 		}
 
 		[Fact]

@@ -167,6 +167,8 @@ namespace Dratalin.Trend.Tests
 			using (Form form = new Form())
 			{
 				TestGraph graph = new TestGraph();
+				// 401 pixels of 3 bytes make rows of 1203 bytes, padded to 1204
+				graph.Width = 401;
 				form.Controls.Add(graph);
 				form.Show();
 				graph.Feed(x => x);
@@ -175,12 +177,36 @@ namespace Dratalin.Trend.Tests
 
 				graph.SaveToImageFile(file, 24);
 
+				byte[] bytes = File.ReadAllBytes(file);
+				Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(bytes, 0, 2));
+				Assert.Equal(54 + 300 * 1204, bytes.Length);
 				using (Image image = Image.FromFile(file))
 				{
 					Assert.Equal(graph.Size, image.Size);
 				}
 				File.Delete(file);
 			}
+		}
+
+		[Fact]
+		public void SaveToFile_PadsEachRowSoThePixelsStayInPlace()
+		{
+			Color[,] colors = {{Color.Red, Color.Lime, Color.Blue}, {Color.Yellow, Color.Fuchsia, Color.White}};
+			Bitmap bitmap = new Bitmap(3, 2);
+			for (int y = 0; y < 2; y++)
+				for (int x = 0; x < 3; x++)
+					bitmap.SetPixel(x, y, colors[y, x]);
+			string file = Path.GetTempFileName();
+
+			BitmapFile.SaveToFile(bitmap, file, 24);
+
+			using (Bitmap saved = new Bitmap(file))
+			{
+				for (int y = 0; y < 2; y++)
+					for (int x = 0; x < 3; x++)
+						Assert.Equal(colors[y, x].ToArgb(), saved.GetPixel(x, y).ToArgb());
+			}
+			File.Delete(file);
 		}
 	}
 }
