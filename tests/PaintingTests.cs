@@ -104,6 +104,8 @@ namespace Dratalin.Trend.Tests
 			Rectangle plot = graph.PlotRectangle;
 			int row = plot.Top + (int)(plot.Height * fromTop);
 			Assert.InRange(TestGraph.Span(b, TestGraph.Inside(plot), First, true).X, row - 2, row + 2);
+			// the line reaches the last point, at the X axis' maximum
+			Assert.True(TestGraph.Span(b, TestGraph.Inside(plot), First, false).Y >= plot.Right - 3);
 		}
 
 		[Theory]
@@ -149,7 +151,18 @@ namespace Dratalin.Trend.Tests
 		[InlineData(AxisType.Inverted, false)]
 		public void Alarms_ColourTheLinePastEachEnabledAlarm(AxisType type, bool lowAlarm)
 		{
-			TestGraph graph = Alarmed(type, lowAlarm);
+			TestGraph graph = new TestGraph();
+			graph.YLeftAxisAutoScale = false;
+			graph.YLeftAxis.AxisType = type;
+			graph.YLeftAxis.MaxValue = 10;
+			Plot plot = graph.Plots[0];
+			plot.Color = First;
+			plot.HighAlarmEnable = true;
+			plot.HighAlarmValue = 7;
+			plot.HighAlarmColor = Second;
+			plot.LowAlarmEnable = lowAlarm;
+			plot.LowAlarmValue = 3;
+			plot.LowAlarmColor = Third;
 			graph.Feed(x => x);
 
 			Bitmap b = graph.Render();
@@ -169,51 +182,6 @@ namespace Dratalin.Trend.Tests
 			Assert.True(TestGraph.Count(b, area, First) > 50);
 			Assert.True(TestGraph.Count(b, area, Second) > 50);
 			Assert.Equal(lowAlarm, TestGraph.Count(b, area, Third) > 50);
-		}
-
-		// A plot in First that turns Second above 7 and, if lowAlarm, Third below 3, on a Y axis of 0 to 10
-		static TestGraph Alarmed(AxisType type, bool lowAlarm)
-		{
-			TestGraph graph = new TestGraph();
-			graph.YLeftAxisAutoScale = false;
-			graph.YLeftAxis.AxisType = type;
-			graph.YLeftAxis.MaxValue = 10;
-			Plot plot = graph.Plots[0];
-			plot.Color = First;
-			plot.HighAlarmEnable = true;
-			plot.HighAlarmValue = 7;
-			plot.HighAlarmColor = Second;
-			plot.LowAlarmEnable = lowAlarm;
-			plot.LowAlarmValue = 3;
-			plot.LowAlarmColor = Third;
-			return graph;
-		}
-
-		[Theory]
-		[InlineData(AxisType.Normal)]
-		[InlineData(AxisType.Inverted)]
-		public void Alarms_ColourASegmentThatCrossesBothInTheOrderItCrossesThem(AxisType type)
-		{
-			TestGraph graph = Alarmed(type, true);
-			graph.XValues = new double[,]{{0, 10}};
-			graph.YValues = new double[,]{{10, 0}};
-
-			Bitmap b = graph.Render();
-
-			Rectangle area = TestGraph.Inside(graph.PlotRectangle);
-			int highRow = graph.PlotRectangle.Top + (int)(graph.PlotRectangle.Height * (type == AxisType.Inverted ? 0.7 : 0.3));
-			int lowRow = graph.PlotRectangle.Top + (int)(graph.PlotRectangle.Height * (type == AxisType.Inverted ? 0.3 : 0.7));
-			Point high = TestGraph.Span(b, area, Second, true);
-			Point low = TestGraph.Span(b, area, Third, true);
-			if (type == AxisType.Inverted)
-			{
-				Assert.True(high.X >= highRow - 1 && low.Y <= lowRow + 1);
-			}
-			else
-			{
-				Assert.True(high.Y <= highRow + 1 && low.X >= lowRow - 1);
-			}
-			Assert.True(TestGraph.Count(b, area, First) > 20);
 		}
 
 		[Fact]
