@@ -1981,7 +1981,6 @@ namespace Dratalin.Trend
 			Pen minorPen = new Pen(m_minorGrid.Color, m_minorGrid.LineThickness);
 			Pen majorPen = new Pen(m_majorGrid.Color, m_majorGrid.LineThickness);
 
-			float t1, t2, t3;
 			if(m_minorGrid.HorizontalVisible)
 			{
 				// draw left Y-Axis minor grids
@@ -1989,8 +1988,7 @@ namespace Dratalin.Trend
 				{
 					foreach(float t in m_yLeftAxis.MinorTickYValues)
 					{
-						t1 = (float)t;
-						g.DrawLine(minorPen, m_plotRectangle.Left, (int)(t1), m_plotRectangle.Right, (int)(t1));
+						g.DrawLine(minorPen, m_plotRectangle.Left, (int)t, m_plotRectangle.Right, (int)t);
 					}
 				}
 				// draw right Y-Axis minor grids
@@ -1998,8 +1996,7 @@ namespace Dratalin.Trend
 				{
 					foreach(float t in m_yRightAxis.MinorTickYValues)
 					{
-						t2 = (float)t;
-						g.DrawLine(minorPen, m_plotRectangle.Left, (int)(t2), m_plotRectangle.Right, (int)(t2));
+						g.DrawLine(minorPen, m_plotRectangle.Left, (int)t, m_plotRectangle.Right, (int)t);
 					}
 				}
 			}
@@ -2008,8 +2005,7 @@ namespace Dratalin.Trend
 			{
 				foreach(float t in m_xAxis.MinorTickXValues)
 				{
-					t3 = (float)t;
-					g.DrawLine(minorPen, (int)(t3), m_plotRectangle.Top, (int)(t3), m_plotRectangle.Bottom);
+					g.DrawLine(minorPen, (int)t, m_plotRectangle.Top, (int)t, m_plotRectangle.Bottom);
 				}
 			}
 
@@ -2020,8 +2016,7 @@ namespace Dratalin.Trend
 				{
 					foreach(float t in m_yLeftAxis.MajorTickYValues)
 					{
-						t1 = (float)t;
-						g.DrawLine(majorPen, m_plotRectangle.Left, (int)(t1), m_plotRectangle.Right, (int)(t1));
+						g.DrawLine(majorPen, m_plotRectangle.Left, (int)t, m_plotRectangle.Right, (int)t);
 					}
 				}
 				// draw right Y-Axis major grids
@@ -2029,8 +2024,7 @@ namespace Dratalin.Trend
 				{
 					foreach(float t in m_yRightAxis.MajorTickYValues)
 					{
-						t2 = (float)t;
-						g.DrawLine(majorPen, m_plotRectangle.Left, (int)(t2), m_plotRectangle.Right, (int)(t2));
+						g.DrawLine(majorPen, m_plotRectangle.Left, (int)t, m_plotRectangle.Right, (int)t);
 					}
 				}
 			}
@@ -2039,8 +2033,7 @@ namespace Dratalin.Trend
 			{
 				foreach(float t in m_xAxis.MajorTickXValues)
 				{
-					t3 = (float)t;
-					g.DrawLine(majorPen, (int)(t3), m_plotRectangle.Top, (int)(t3), m_plotRectangle.Bottom);
+					g.DrawLine(majorPen, (int)t, m_plotRectangle.Top, (int)t, m_plotRectangle.Bottom);
 				}
 			}
 			minorPen.Dispose();
@@ -2357,7 +2350,7 @@ namespace Dratalin.Trend
 							}
 							finally
 							{
-								if(plotPen != null) ((IDisposable)plotPen).Dispose();
+								plotPen.Dispose();
 							}
 						}
 						else
@@ -2451,7 +2444,7 @@ namespace Dratalin.Trend
 							}
 							finally
 							{
-								if(plotPen != null) ((IDisposable)plotPen).Dispose();
+								plotPen.Dispose();
 								lowAlarmPen.Dispose();
 								highAlarmPen.Dispose();
 							}
@@ -2669,7 +2662,7 @@ namespace Dratalin.Trend
 							}
 							finally
 							{
-								if(plotPen != null) ((IDisposable)plotPen).Dispose();
+								plotPen.Dispose();
 							}
 						}
 						else
@@ -2803,7 +2796,7 @@ namespace Dratalin.Trend
 							}
 							finally
 							{
-								if(plotPen != null) ((IDisposable)plotPen).Dispose();
+								plotPen.Dispose();
 								lowAlarmPen.Dispose();
 								highAlarmPen.Dispose();
 							}
