@@ -13,7 +13,7 @@ namespace Dratalin.Trend
     public class ScrollAxis : ViComponent
     {
         protected double m_maxValue = 10.0;
-        protected double m_minValue = System.Convert.ToDouble(0);
+        protected double m_minValue = 0.0;
         protected double m_minDateValue = System.DateTime.Now.Ticks;
         protected double m_maxDateValue = (System.DateTime.Now + new TimeSpan(0, 10, 0)).Ticks;
         protected int m_majorTickCount = 4;
@@ -1090,7 +1090,7 @@ namespace Dratalin.Trend
                     this.m_labels.Add(new TickLabel(this.m_minDateValue, strTemp));
                     for (int i = 1; i <= this.m_majorTickCount; i++)
                     {
-                        double val = i * ((this.m_maxDateValue - this.m_minDateValue) / (double)(this.m_majorTickCount + 1));
+                        double val = i * ((this.m_maxDateValue - this.m_minDateValue) / (this.m_majorTickCount + 1));
                         val += this.m_minDateValue;
                         try
                         {
@@ -1194,14 +1194,7 @@ namespace Dratalin.Trend
                     {
                         val = Math.Log10(this.m_minValue);
                         double round = Math.Floor(Math.Round(val, 10));
-                        if (val != round)
-                        {
-                            this.m_minValue = Math.Pow(10, round);
-                        }
-                        else
-                        {
-                            this.m_minValue = Math.Pow(10, round);
-                        }
+                        this.m_minValue = Math.Pow(10, round);
                     }
                     else
                     {
