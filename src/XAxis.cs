@@ -108,7 +108,6 @@ namespace Dratalin.Trend
             this.DrawLabelBottom(g, ref rc);
 
             int i;
-            const double lineOffset = 0.0;
             int majorTickCount = this.m_majorTickCount + 1;
             int minorTickCount = this.m_minorTickCount + 1;
             int tickCount = minorTickCount * majorTickCount;
@@ -119,16 +118,16 @@ namespace Dratalin.Trend
             // Minor ticks
             float left = rc.X;
             float top = rc.Y + tickTextHeight;
-            float to = top - (tickTextHeight / (float)2.0);
+            float to = top - (tickTextHeight / 2.0f);
 
             // Get the difference
             float width = rc.Right - rc.Left;
-            float dif = width / (float)tickCount;
+            float dif = width / tickCount;
 
             // draw ticks
             float lastx;
             this.m_minorTickXValues = new float[tickCount + 1];
-            Pen pen = new Pen(this.m_minorTickColor);
+            Pen minorPen = new Pen(this.m_minorTickColor);
             if (this.m_axisType != AxisType.Log)
             {
                 for (i = 0; i < tickCount; i++)
@@ -138,7 +137,7 @@ namespace Dratalin.Trend
 
                     if ((i % minorTickCount) != 0)
                     {
-                        g.DrawLine(pen, (int)left, (int)top, (int)left, (int)to);
+                        g.DrawLine(minorPen, (int)left, (int)top, (int)left, (int)to);
                     }
 
                     left += dif;
@@ -148,7 +147,7 @@ namespace Dratalin.Trend
             {
                 // Log axis
                 float x;
-                dif = width / (float)majorTickCount;
+                dif = width / majorTickCount;
                 x = left;
                 lastx = left;
                 for (i = 0; i <= tickCount; i++)
@@ -162,7 +161,7 @@ namespace Dratalin.Trend
                     {
                         left = x + (int)(dif * Math.Log10((i % 9) + 1));
                         this.m_minorTickXValues[i] = left;
-                        g.DrawLine(pen, (int)left, (int)top, (int)left, (int)to);
+                        g.DrawLine(minorPen, (int)left, (int)top, (int)left, (int)to);
                     }
                 }
             }
@@ -174,22 +173,22 @@ namespace Dratalin.Trend
 
             // Get the difference
             width = rc.Right - rc.Left;
-            dif = width / (float)majorTickCount;
+            dif = width / majorTickCount;
 
             // draw ticks
             this.m_majorTickXValues = new float[majorTickCount + 1];
-            Pen pen2 = new Pen(this.m_majorTickColor);
+            Pen majorPen = new Pen(this.m_majorTickColor);
             for (i = 0; i <= majorTickCount; i++)
             {
                 // Save location so that the server can detect events
                 this.m_majorTickXValues[i] = left;
 
-                g.DrawLine(pen2, (int)left, (int)top, (int)left, (int)to);
+                g.DrawLine(majorPen, (int)left, (int)top, (int)left, (int)to);
                 left += dif;
             }
 
             // Draw the line at the bottom of the drawable screen area
-            g.DrawLine(pen, rc.Left, rc.Top + tickTextHeight + (int)lineOffset, rc.Right, rc.Top + tickTextHeight + (int)lineOffset);
+            g.DrawLine(minorPen, rc.Left, rc.Top + tickTextHeight, rc.Right, rc.Top + tickTextHeight);
 
             // Draw the scroll arrows
             if (this.m_scrollVisible)
@@ -233,7 +232,7 @@ namespace Dratalin.Trend
             // center the label
             left = rc.X - (tickSizeMax / 2);
 
-            SolidBrush brush1 = new SolidBrush(this.m_tickLabelColor);
+            SolidBrush labelBrush = new SolidBrush(this.m_tickLabelColor);
             int labelcount = Math.Min(this.m_labels.Count - 1, majorTickCount);
 
             // draw the text
@@ -258,11 +257,11 @@ namespace Dratalin.Trend
                         {
                             int off = rc.Right - tempRect.Right + 5;
                             tempRect.Offset(off, 0);
-                            this.DrawStringRight(g, brush1, tempRect, strTemp, this.m_tickLabelFont);
+                            this.DrawStringRight(g, labelBrush, tempRect, strTemp, this.m_tickLabelFont);
                         }
                         else
                         {
-                            this.DrawStringCenter(g, brush1, tempRect, strTemp, this.m_tickLabelFont);
+                            this.DrawStringCenter(g, labelBrush, tempRect, strTemp, this.m_tickLabelFont);
                         }
                     }
 
@@ -294,12 +293,12 @@ namespace Dratalin.Trend
                             tempRect.Offset(off, 0);
 
                             // Draw the text
-                            this.DrawStringRight(g, brush1, tempRect, strTemp, this.m_tickLabelFont);
+                            this.DrawStringRight(g, labelBrush, tempRect, strTemp, this.m_tickLabelFont);
                         }
                         else
                         {
                             // Draw the text
-                            this.DrawStringCenter(g, brush1, tempRect, strTemp, this.m_tickLabelFont);
+                            this.DrawStringCenter(g, labelBrush, tempRect, strTemp, this.m_tickLabelFont);
                         }
                     }
 
@@ -307,9 +306,9 @@ namespace Dratalin.Trend
                 }
             }
 
-            brush1.Dispose();
-            pen.Dispose();
-            pen2.Dispose();
+            labelBrush.Dispose();
+            minorPen.Dispose();
+            majorPen.Dispose();
         }
 
         /// <summary>
