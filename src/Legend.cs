@@ -19,7 +19,7 @@ namespace Dratalin.Trend
 		protected string[] m_Labels;
 		protected Color[] m_SeriesColors;
 		protected bool m_Visible;
-		protected Gradient m_BackgroundGradient = 0;
+		protected Gradient m_BackgroundGradient = Gradient.None;
 		protected bool[] m_LabelsVisible;
 		protected Size m_Size = Size.Empty;
 		protected Rectangle m_legendRectangle = Rectangle.Empty;

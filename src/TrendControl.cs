@@ -131,7 +131,7 @@ namespace Dratalin.Trend
 	/// <summary>
 	/// Holds a number of properties that defines visual characteristics of a plot.
 	/// </summary>
-	[global::System.ComponentModel.TypeConverter(typeof(PlotTypeConverter))]
+	[TypeConverter(typeof(PlotTypeConverter))]
 	public class Plot
 	{
 		protected int m_yIndex;
@@ -538,35 +538,35 @@ namespace Dratalin.Trend
 			}
 
 			Bitmap b = new Bitmap(width, height);
-			Graphics s = Graphics.FromImage(b);
+			Graphics g = Graphics.FromImage(b);
 			SolidBrush br = new SolidBrush(backColor);
-			s.FillRectangle(br, 0, 0, width, height);
+			g.FillRectangle(br, 0, 0, width, height);
 			br.Color = m_color;
 			switch (symbol)
 			{
 				case Symbol.Circle:
 				case Symbol.Dot:
-					s.FillEllipse(br, 0, 0, width, height);
+					g.FillEllipse(br, 0, 0, width, height);
 					break;
 				case Symbol.Diamond:
 					Point[] dpts = new Point[] {new Point(width / 2, 0), new Point(width - 1, height / 2), new Point(width / 2, height - 1), new Point(0, height / 2)};
-					s.FillPolygon(br, dpts);
+					g.FillPolygon(br, dpts);
 					break;
 				case Symbol.InvertedTriangle:
 					Point[] ipts = new Point[] {new Point(0, 0), new Point(width - 1, 0), new Point(width / 2, height - 1)};
-					s.FillPolygon(br, ipts);
+					g.FillPolygon(br, ipts);
 					break;
 				case Symbol.Square:
-					s.FillRectangle(br, 0, 0, width, height);
+					g.FillRectangle(br, 0, 0, width, height);
 					break;
 				case Symbol.Triangle:
 					Point[] pts = new Point[] {new Point(width / 2, 0), new Point(width - 1, height - 1), new Point(0, height - 1)};
-					s.FillPolygon(br, pts);
+					g.FillPolygon(br, pts);
 					break;
 				}
 
 			br.Dispose();
-			s.Dispose();
+			g.Dispose();
 			return b;
 		}
 	}
