@@ -128,59 +128,27 @@ namespace Dratalin.Trend
 		// Try to save the current contents to a file.
 		public static bool SaveToFile(Control cont, string fileName, short bpp, int width, int height)
 		{
-			BinaryWriter bw = null;
-			MemoryStream ms = null;
-			FileStream fOut = null;
+			//Copy the rendered image (which is on-screen)
 
-			try
-			{
-				// Prepare the headers
-				BITMAPINFOHEADER infoHdr = new BITMAPINFOHEADER(bpp, width, height);
-				BITMAPFILEHEADER fileHdr = new BITMAPFILEHEADER(infoHdr);
+			//Without this, a couple of the last two re-drawing parms below are not supported
+			bool curState = cont.Capture;
+			cont.Capture = true;
+			IntPtr hwnd = Windows.GetCapture();
+			cont.Capture = curState;
 
-				// If you want to access another application buffer out of process,
-				// you cannot use a normal pointer. Instead, you must use a
-				// temporary array of bytes and use the Read and Write methods
-				// of the BinaryReader and BinaryWriter classes.
-				byte[] fileBytes = new byte[fileHdr.bfSize];
-				ms = new MemoryStream(fileBytes);
-				bw = new BinaryWriter(ms);
+			Bitmap bmp = new Bitmap(width, height);
+			Graphics gr = Graphics.FromImage(bmp);
 
+			IntPtr hwndDC = Windows.GetDC(hwnd);
+			IntPtr hDC = gr.GetHdc();
+			Windows.BitBlt(hDC, 0,0, width, height, hwndDC, 0,0, Windows.SRCCOPY);
+			gr.ReleaseHdc(hDC);
+			gr.Dispose();
+			Windows.ReleaseDC(hwnd, hwndDC);
 
-				// Write the headers to the stream
-				fileHdr.Store(bw);
-				infoHdr.Store(bw, false);
-  
-				//Copy the rendered image (which is on-screen)
-
-				//Without this, a couple of the last two re-drawing parms below are not supported
-				bool curState = cont.Capture;
-				cont.Capture = true;
-				IntPtr hwnd = Windows.GetCapture();
-				cont.Capture = curState;
-
-				Bitmap bmp = new Bitmap(width, height);
-				Graphics gr = Graphics.FromImage(bmp);
-
-				IntPtr hwndDC = Windows.GetDC(hwnd);
-				IntPtr hDC = gr.GetHdc();
-				Windows.BitBlt(hDC, 0,0, width, height, hwndDC, 0,0, Windows.SRCCOPY);
-				gr.ReleaseHdc(hDC);
-				gr.Dispose();
-				Windows.ReleaseDC(hwnd, hwndDC);
-
-				SaveToFile(bmp, fileName, bpp);
-				bmp.Dispose();
-			}
-			finally
-			{
-				if (fOut != null)
-					fOut.Close();
-				if (bw != null)
-					bw.Close();
-				if (ms != null)
-					ms.Close();
-			}
+			// The image overload writes the headers and the padded rows
+			SaveToFile(bmp, fileName, bpp);
+			bmp.Dispose();
 
 			return true;
 		}
